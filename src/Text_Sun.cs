@@ -13,6 +13,6 @@ public class Text_Sun : MonoBehaviour
     private void Update()
     {
         // GameState.Instance must already exist when this label first updates.
-        text.text = GameState.Instance.Sun.ToString();
+        text.text = GameState.Instance.Sunflowers.ToString();
     }
 }
