@@ -145,8 +145,7 @@ public class Master : MonoBehaviour
 			// steady.
 			Application.targetFrameRate = 60 ;
 		}
-		GameObject   fadeerGo  = GameObject.Find ("Fader");
-		this.fader = fadeerGo.GetComponent<Animator> ();
+		this.fader = GameObject.Find( "Fader" ).GetComponent<Animator>();
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 
