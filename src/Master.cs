@@ -47,7 +47,7 @@ public class Master : MonoBehaviour
 	public GameObject RegularMenu;
 	public GameObject MainMenu;
 
-	GameObject player;
+	GameObject playerPrefab;
 	GameObject terrainPrefab;
 	GameObject levelPlatformPrefab;
 	GameObject endGamePrefab;
@@ -173,7 +173,7 @@ public class Master : MonoBehaviour
 			RegularMenu.SetActive( true );
 		}
 
-		player = Resources.Load("Characters/Sprink") as GameObject;
+		playerPrefab = Resources.Load("Characters/Sprink") as GameObject;
 
 		for( int i = 0; i < NUM_LEVELS; ++i )
 		{
@@ -287,7 +287,7 @@ public class Master : MonoBehaviour
 			Destroy( terrain );
 			Destroy( sprink );
 
-			sprink = Instantiate( player ) as GameObject;
+			sprink = Instantiate( playerPrefab ) as GameObject;
 
 			foreach( GameObject platform in levelPlatforms )
 			{
