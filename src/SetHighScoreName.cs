@@ -8,7 +8,7 @@ public class SetHighScoreName : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		// Set_field with default or previous value
+		// Fill the field with the default or previous name
 		input.text = Highscores.Instance.PlayerName();
 	}
 	
